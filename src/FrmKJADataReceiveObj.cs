@@ -237,6 +237,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
 
             //添加单个传感器的模型
             m_strSensorCode = strSensorCode;
+            m_strFormDispKey = KJARealDataDispPubParameter.FunGetSensorAddressBySensorCode(KJARealDataDispPubParameter.ProSensorDefineTable, strSensorCode);
             m_SensorCodeCol.Add(strSensorCode);
 
             IKJALine _CurKJALine = new KJALine(m_Template, strSensorCode);

@@ -44,6 +44,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
         /// <param name="strGroupCode"></param>
         /// <param name="strSensorCode"></param>
         public KJARealDataDispTool(string strMineCode, string strGroupCode, string strSensorCode)
+            : this(strMineCode, strGroupCode)
         {
              
         }
