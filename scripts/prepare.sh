@@ -4,10 +4,9 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 need=""
-command -v mono >/dev/null || need="$need mono-devel"
-[ -e /usr/lib/libgdiplus.so ] || [ -e /usr/lib/libgdiplus.so.0 ] || ls /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need="$need libgdiplus"
-command -v Xvfb >/dev/null || need="$need xvfb"
-[ -d /usr/lib/postgresql/15 ] || need="$need postgresql-15"
+for package in mono-devel libgdiplus xvfb postgresql-15; do
+    dpkg -s $package >/dev/null 2>&1 || need="$need $package"
+done
 fc-list :lang=zh 2>/dev/null | grep -q . || need="$need fonts-wqy-microhei"
 if [ -n "$need" ]; then
     apt-get update -q
@@ -18,7 +17,7 @@ pg_ctlcluster 15 main start 2>/dev/null || true
 for i in $(seq 30); do pg_isready -q && break; sleep 1; done
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_roles WHERE rolname = 'kja'\" | grep -q 1 || psql -q -c \"CREATE ROLE kja LOGIN PASSWORD 'kja'\""
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_database WHERE datname = 'kja'\" | grep -q 1 || createdb -O kja kja"
-PGPASSWORD=kja psql -q -h localhost -U kja -d kja -v ON_ERROR_STOP=1 -f db/kja.sql
+PGPASSWORD=kja PGOPTIONS="-c client_min_messages=warning" psql -q -h localhost -U kja -d kja -v ON_ERROR_STOP=1 -f db/kja.sql
 if [ -z "${DISPLAY:-}" ] && ! pgrep -x Xvfb >/dev/null; then
     (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &)
     sleep 1
