@@ -65,7 +65,7 @@ namespace KJAExample
         [STAThread]
         public static void Main(string[] args)
         {
-            Form _MainForm = new Form { IsMdiContainer = true, Text = "KJA", Size = new Size(1000, 700) };
+            Form _MainForm = new Form { IsMdiContainer = true, Text = "KJA", Size = new Size(1200, 1000) };
             KJAMessageHub _Hub = new KJAMessageHub();
             ToolStrip _ToolBar = new ToolStrip();
             foreach (enuBaseTool _Tool in Enum.GetValues(typeof(enuBaseTool)))
@@ -86,6 +86,7 @@ namespace KJAExample
                 {
                     _DispTool.FunNewDispFrm(args[i], _MainForm, _Hub);
                 }
+                _MainForm.LayoutMdi(MdiLayout.TileHorizontal);
             };
             Application.Run(_MainForm);
         }
