@@ -18,7 +18,7 @@ for i in $(seq 30); do pg_isready -q && break; sleep 1; done
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_roles WHERE rolname = 'kja'\" | grep -q 1 || psql -q -c \"CREATE ROLE kja LOGIN PASSWORD 'kja'\""
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_database WHERE datname = 'kja'\" | grep -q 1 || createdb -O kja kja"
 PGPASSWORD=kja PGOPTIONS="-c client_min_messages=warning" psql -q -h localhost -U kja -d kja -v ON_ERROR_STOP=1 -f db/kja.sql
-if [ -z "${DISPLAY:-}" ] && ! pgrep -x Xvfb >/dev/null; then
+if [ -z "${DISPLAY:-}" ] && [ ! -e /tmp/.X99-lock ]; then
     (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &)
     sleep 1
 fi

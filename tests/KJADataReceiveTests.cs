@@ -83,6 +83,12 @@ namespace KJADataReceive.Tests
                 Assert.InRange(_Stored.Rows.Count, 2, 30);
                 Assert.Equal(_Stored.Rows.Count, _Window.Line.ProGetPointCount);
                 Assert.True(_Window.CountPixels(Color.Blue) > 300);
+
+                FrmKJADataReceiveObj _Created = new FrmKJADataReceiveObj("M01S002", _Window.Hub);
+                _Created.FunCreatForm(_Window.Parent);
+                Assert.Same(_Window.Parent, _Created.MdiParent);
+                Assert.Contains("01A'02", _Created.Text);
+                _Created.Close();
             }
         }
         [Fact]
