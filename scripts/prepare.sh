@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Installs what is missing (Debian), starts PostgreSQL 15, creates the role and database kja,
-# loads db/kja.sql, and starts Xvfb on :99 when no DISPLAY is set.
+# loads db/kja.sql, and starts Xvfb on :99 when DISPLAY is unset or :99 and none runs there
+# (a lock left by an X server that is gone is removed).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 need=""
@@ -18,7 +19,8 @@ for i in $(seq 30); do pg_isready -q && break; sleep 1; done
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_roles WHERE rolname = 'kja'\" | grep -q 1 || psql -q -c \"CREATE ROLE kja LOGIN PASSWORD 'kja'\""
 su postgres -c "psql -q -tc \"SELECT 1 FROM pg_database WHERE datname = 'kja'\" | grep -q 1 || createdb -O kja kja"
 PGPASSWORD=kja PGOPTIONS="-c client_min_messages=warning" psql -q -h localhost -U kja -d kja -v ON_ERROR_STOP=1 -f db/kja.sql
-if [ -z "${DISPLAY:-}" ] && [ ! -e /tmp/.X99-lock ]; then
+if [ "${DISPLAY:-:99}" = ":99" ] && ! kill -0 $(cat /tmp/.X99-lock 2>/dev/null) 2>/dev/null; then
+    rm -f /tmp/.X99-lock /tmp/.X11-unix/X99
     (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &)
-    sleep 1
+    for i in $(seq 20); do [ -S /tmp/.X11-unix/X99 ] && break; sleep 0.5; done
 fi
