@@ -398,6 +398,12 @@ namespace IXVOTEC.MSRP.KJADataReceive
             Image _OriImg = PicDisplay.Image;
             try
             {
+                //线程调用：在界面线程上绘图，与界面的重绘、改变大小不同时改动图像与模板
+                if (PicDisplay.InvokeRequired)
+                {
+                    PicDisplay.Invoke(new BroadCastEventHandler(FunGetMessage), SensorValueCol);
+                    return;
+                }
                 //结束接收数据
                 if (m_IsDataReceiveStop) { return; }
                 if (m_IsLoad == false) { return; }
@@ -440,11 +446,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     s1 += "  更新时间:" + _CurSensorValue.RecTimeValue;
                     _DispStr[0] += s1;
 
-                    if (LblDataValue.InvokeRequired)
-                    {
-                        //线程调用
-                        LblDataValue.Invoke(m_UiText, _DispStr);
-                    }
+                    m_UiText(_DispStr[0]);
 
                     //负值不显示
                     if (_CurSensorValue.RealDataValue < 0) { continue; }

@@ -243,9 +243,12 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     //画图前对象颜色临时存储
                     oldColor = theLine.ProLineSymbol.Color;
                     //将传感器对应的线颜色，设置为图像的背景颜色，特覆盖
-                    theLine.ProLineSymbol = new Pen(pPicDisp.BackColor, theLine.ProLineSymbol.Width);
+                    theLine.ProLineSymbol.Color = pPicDisp.BackColor;
                     //将对应的线覆盖画在图像上
-                    theLine.FunDrawLine(Graphics.FromImage(theImageTemp));//第一步：清除上一步点的线
+                    using (Graphics theGraphics = Graphics.FromImage(theImageTemp))
+                    {
+                        theLine.FunDrawLine(theGraphics);//第一步：清除上一步点的线
+                    }
 
                     #region 获取线对象的最后一个点的时间
 
@@ -274,7 +277,10 @@ namespace IXVOTEC.MSRP.KJADataReceive
                         // 15 pixels, moved left.
                         theMoveXValue = (pTemplate.ProXUnit * KJACommonFunDefine.FunCaculateTimeInterveInSpacing(TheDateTime, theNewPoint.ProDataTimeValue) / (int)pTemplate.ProXValueUnit);
 
-                        pTemplate.FunMoveXCoordinate(Graphics.FromImage(theImageTemp), pPicDisp.BackColor, -1 * theMoveXValue);
+                        using (Graphics theGraphics = Graphics.FromImage(theImageTemp))
+                        {
+                            pTemplate.FunMoveXCoordinate(theGraphics, pPicDisp.BackColor, -1 * theMoveXValue);
+                        }
                         blnWhetherMove = true;
                     }
                     #endregion
@@ -284,7 +290,10 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     theLine.FunSetInvPnt();
 
                     //绘出连线新值
-                    theLine.FunDrawLine(Graphics.FromImage(pPicDisp.Image));
+                    using (Graphics theGraphics = Graphics.FromImage(pPicDisp.Image))
+                    {
+                        theLine.FunDrawLine(theGraphics);
+                    }
                 }
                 #endregion
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using IXVOTEC.MSRP.KJABaseTool;
 using IXVOTEC.MSRP.KJAClientCommon;
@@ -124,7 +126,10 @@ namespace KJADataReceive.Tests
             {
                 DateTime _Time = KJACommonFunDefine.FunGetServerCurrentDate().AddMinutes(2);
                 int _Count = _Window.Line.ProGetPointCount;
+                List<int> _PaintThreads = new List<int>();
+                _Window.Picture.Invalidated += (s, e) => _PaintThreads.Add(Thread.CurrentThread.ManagedThreadId);
                 KJAWindow.Push(_Time, 40);
+                Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, new HashSet<int>(_PaintThreads));
                 Assert.Equal(_Count + 1, _Window.Line.ProGetPointCount);
                 Assert.Equal(_Time.AddMinutes(-29), _Window.Template.ProCoordinateOrginTime);
                 Assert.True(_Window.CountPixels(Color.Red) > 300);
