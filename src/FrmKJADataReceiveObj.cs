@@ -486,9 +486,10 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     m_Template.ProSearchMaxTime = _CurKJAPoint.ProDataTimeValue;
                     m_Template.ProSearchMinTime = m_Template.ProCoordinateOrginTime;
                     //3-3、xy轴字符（绘制x、y坐标（刷新模板））
-                    m_Template.FunDrawCoordinateToDC(System.Drawing.Graphics.FromImage(_OriImg), m_Template.ProCoordinateOrginTime);
+                    m_Template.FunDrawCoordinateToDC(grp, m_Template.ProCoordinateOrginTime);
                     //3-2、增线
-                    _CurKJALine.FunDrawLine(System.Drawing.Graphics.FromImage(PicDisplay.Image));
+                    _CurKJALine.FunDrawLine(grp);
+                    grp.Dispose();
                     //刷新
                     this.PicDisplay.Image = _OriImg;
                 }
@@ -547,7 +548,11 @@ namespace IXVOTEC.MSRP.KJADataReceive
         {
             try
             {
-                KJARealDataDispTool.m_Warper.On_KJASensorValueDataReceived -= new BroadCastEventHandler(FunGetMessage);
+                m_MessageInfo.m_KJAMainFormToolSendEvent -= new KJAMainFormSendToolMessageHandler(FunGetToolMessage);
+                if (KJARealDataDispTool.m_Warper != null)
+                {
+                    KJARealDataDispTool.m_Warper.On_KJASensorValueDataReceived -= new BroadCastEventHandler(FunGetMessage);
+                }
                 m_MessageInfo.FunReMoveForm(ProGetThisFormName);
             }
             catch (Exception ex)
@@ -648,16 +653,20 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     return;
 
                 Image ImgUpdate = new Bitmap(PicDisplay.Width, PicDisplay.Height);
-                m_Template.FunDrawCoordinateToDC(System.Drawing.Graphics.FromImage(ImgUpdate), m_Template.ProCoordinateOrginTime);
+                System.Drawing.Graphics _Grp = System.Drawing.Graphics.FromImage(ImgUpdate);
+                m_Template.FunDrawCoordinateToDC(_Grp, m_Template.ProCoordinateOrginTime);
 
                 for (int i = 0; i < _LineInfoCol.Count; ++i)
                 {
                     IKJALine _CurKJALine = (IKJALine)_LineInfoCol.GetByIndex(i);
-                    _CurKJALine.FunDrawLine(System.Drawing.Graphics.FromImage(ImgUpdate));
+                    _CurKJALine.FunDrawLine(_Grp);
                 }
+                _Grp.Dispose();
 
                 m_Template.ProSaveSessionOrNot = false;
+                Image _OldImg = this.PicDisplay.Image;
                 this.PicDisplay.Image = ImgUpdate;
+                _OldImg.Dispose();
                 PicDisplay.Refresh();
             }        
             catch { }
