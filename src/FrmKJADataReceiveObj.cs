@@ -232,7 +232,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
             DateTime _CurrentTime = KJACommon.KJACommonFunDefine.FunGetServerCurrentDate();
             DateTime _DateTimeMin = _CurrentTime.AddMinutes(-1 * KJADataReceiveTemplateParaInitInfo.ProGetDispTimeInterv);
             //X轴单位的值
-            m_Template.ProXValueUnit = (float)(KJADataReceiveTemplateParaInitInfo.ProGetDispTimeInterv * 60 * m_Template.ProXUnit / m_Template.ProXCoordinateLong);
+            m_Template.ProXValueUnit = KJADataReceiveTemplateParaInitInfo.ProGetDispTimeInterv * 60 * m_Template.ProXUnit / m_Template.ProXCoordinateLong;
             m_Template.FunDrawCoordinateToDC(Graphics.FromImage(PicDisplay.Image), _DateTimeMin);
 
             //添加单个传感器的模型
@@ -284,16 +284,16 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     KJALine _CurLine = (KJALine)m_LineInfoCol[strSensorCode];
                     if (_CurLine == null) { continue; }
 
-                    DataTable _ListName = KJABaseTool.KJASearchTool.FunGetSensorDataVlue(strSensorCode, KJARealDataDispPubParameter.ProSysInfo.GetKJAMineCode, KJARealDataDispPubParameter.ProSysInfo.GetKJAGroupCode, pMaxTime, pMinTime);
-                    if (_ListName == null || _ListName.Rows.Count < 1) { continue; }
+                    DataTable _SensorDataTable = KJABaseTool.KJASearchTool.FunGetSensorDataVlue(strSensorCode, KJARealDataDispPubParameter.ProSysInfo.GetKJAMineCode, KJARealDataDispPubParameter.ProSysInfo.GetKJAGroupCode, pMaxTime, pMinTime);
+                    if (_SensorDataTable == null || _SensorDataTable.Rows.Count < 1) { continue; }
 
-                    for (int j = 0; j < _ListName.Rows.Count; ++j)
+                    for (int j = 0; j < _SensorDataTable.Rows.Count; ++j)
                     {
                         IKJAPoint _CurKJAPoint = new KJAPoint2();
                         try
                         {
-                            _CurKJAPoint.ProDataTimeValue = Convert.ToDateTime(_ListName.Rows[j]["RecTime"].ToString());
-                            _CurKJAPoint.ProSensorValue = Convert.ToSingle(_ListName.Rows[j]["DataValue"].ToString());
+                            _CurKJAPoint.ProDataTimeValue = Convert.ToDateTime(_SensorDataTable.Rows[j]["RecTime"].ToString());
+                            _CurKJAPoint.ProSensorValue = Convert.ToSingle(_SensorDataTable.Rows[j]["DataValue"].ToString());
                             _CurLine.FunAddPoint(_CurKJAPoint);
                         }
                         catch 
@@ -416,37 +416,37 @@ namespace IXVOTEC.MSRP.KJADataReceive
                     {
                         continue;
                     }
-                    string[] _DispStr = new string[1];
+                    string _DispStr;
                     //温度判断（增加应对状态（继电器状态）存入/实时值传送/实时值负数/断线等）----20110725
                     if (_CurSensorValue.ProOperValue != null && _CurSensorValue.ProOperValue == "实时值传送")
                     {
-                        _DispStr[0] = "实时值:" + _CurSensorValue.RealDataValue.ToString();
+                        _DispStr = "实时值:" + _CurSensorValue.RealDataValue.ToString();
                     }
                     else
                     {
                         if (_CurSensorValue.ProOperValue != null)
                         {
-                            _DispStr[0] = "实时值:" + _CurSensorValue.ProOperValue;
+                            _DispStr = "实时值:" + _CurSensorValue.ProOperValue;
                         }
                         else
                         {
-                            _DispStr[0] = "传感器断线";
+                            _DispStr = "传感器断线";
                         }
                     }
-                    string s1 = "";
+                    string _DispDetail = "";
                     if (_CurSensorValue.ProHasWidthRatio)
                     {
-                        s1 = "  波峰比:" + _CurSensorValue.ProPeakRatio.ToString() + "  波宽比:" + _CurSensorValue.ProWidthRatio;
+                        _DispDetail = "  波峰比:" + _CurSensorValue.ProPeakRatio.ToString() + "  波宽比:" + _CurSensorValue.ProWidthRatio;
 
                     }
                     else if (_CurSensorValue.ProHasKV)
                     {
-                        s1 += "  KV:" + _CurSensorValue.ProKV.ToString("0.##0");
+                        _DispDetail += "  KV:" + _CurSensorValue.ProKV.ToString("0.##0");
                     }
-                    s1 += "  更新时间:" + _CurSensorValue.RecTimeValue;
-                    _DispStr[0] += s1;
+                    _DispDetail += "  更新时间:" + _CurSensorValue.RecTimeValue;
+                    _DispStr += _DispDetail;
 
-                    m_UiText(_DispStr[0]);
+                    m_UiText(_DispStr);
 
                     //负值不显示
                     if (_CurSensorValue.RealDataValue < 0) { continue; }
@@ -456,24 +456,20 @@ namespace IXVOTEC.MSRP.KJADataReceive
 
 
                     IKJAPoint _CurKJAPoint = new KJAPoint2(Convert.ToDateTime(_CurSensorValue.RecTimeValue), _CurSensorValue.RealDataValue, m_Template);
-                    Color _CurLineColor = _CurKJALine.ProLineSymbol.Color;
-                    Pen _CurLineSymbol = _CurKJALine.ProLineSymbol;
 
                     //3、开始绘图
                     //数据过少时绘图处理
-                    IKJAPoint _CurCJAPoint;
-                    DateTime _Date;
+                    IKJAPoint _LastKJAPoint;
                     if (_CurKJALine.ProGetPointCollection.Count > 0)
                     {
-                        _CurCJAPoint = (IKJAPoint)_CurKJALine.ProGetPointCollection.GetByIndex(_CurKJALine.ProGetPointCount - 1);
-                        _Date = _CurCJAPoint.ProDataTimeValue;
+                        _LastKJAPoint = (IKJAPoint)_CurKJALine.ProGetPointCollection.GetByIndex(_CurKJALine.ProGetPointCount - 1);
                     }
                     else
                     {
-                        _CurCJAPoint = _CurKJAPoint;
+                        _LastKJAPoint = _CurKJAPoint;
                     }
 
-                    if (_CurKJAPoint.ProDataTimeValue < _CurCJAPoint.ProDataTimeValue) { continue; }
+                    if (_CurKJAPoint.ProDataTimeValue < _LastKJAPoint.ProDataTimeValue) { continue; }
                     //3-1、原图清边空间 加 增加线
                     System.Drawing.Graphics grp = System.Drawing.Graphics.FromImage(_OriImg);
                     grp.Clear(PicDisplay.BackColor);
@@ -581,14 +577,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
 
         private void FrmKJADataReceiveObj_Load(object sender, EventArgs e)
         {
-            try
-            {
-                m_IsLoad = true;
-            }
-            catch (Exception)
-            {
-                m_IsLoad = true ;
-            }
+            m_IsLoad = true;
         }
         #endregion
 
@@ -635,9 +624,6 @@ namespace IXVOTEC.MSRP.KJADataReceive
         {
             try
             {
-                SortedList _LineInfoCol = this.m_LineInfoCol;
-                IKJADrawingTemplate m_Template = this.m_Template;
-
                 int _YCoordinateInitLong = m_Template.ProYCoordinateInitLong * PicDisplay.Size.Height / m_InitPicHeight;
 
                 if (_YCoordinateInitLong < 200)
@@ -656,9 +642,9 @@ namespace IXVOTEC.MSRP.KJADataReceive
                 System.Drawing.Graphics _Grp = System.Drawing.Graphics.FromImage(ImgUpdate);
                 m_Template.FunDrawCoordinateToDC(_Grp, m_Template.ProCoordinateOrginTime);
 
-                for (int i = 0; i < _LineInfoCol.Count; ++i)
+                for (int i = 0; i < m_LineInfoCol.Count; ++i)
                 {
-                    IKJALine _CurKJALine = (IKJALine)_LineInfoCol.GetByIndex(i);
+                    IKJALine _CurKJALine = (IKJALine)m_LineInfoCol.GetByIndex(i);
                     _CurKJALine.FunDrawLine(_Grp);
                 }
                 _Grp.Dispose();
