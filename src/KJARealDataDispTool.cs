@@ -16,7 +16,7 @@ namespace IXVOTEC.MSRP.KJADataReceive
     /// </summary>
   public  class KJARealDataDispTool
     {
-        private string m_strGoupCode;
+        private string m_strGroupCode;
         private string m_strMineCode;
       /// <summary>
         /// 构造函数1
@@ -26,12 +26,12 @@ namespace IXVOTEC.MSRP.KJADataReceive
         public KJARealDataDispTool(string strMineCode, string strGroupCode)
         {
             m_strMineCode = strMineCode;
-            m_strGoupCode = strGroupCode;
+            m_strGroupCode = strGroupCode;
 
             //初始化系统配置文件
             KJASystemParameterSetting pKJASystemParameterSetting = new KJASystemParameterSetting(strMineCode, strGroupCode);
-            KJAToMSRPSdeDBConnectInfo _GetKJAToMSRPConnInfo = new KJAToMSRPSdeDBConnectInfo(m_strMineCode, m_strGoupCode);
-            KJARemotingInfo _RemotingInfo = new KJARemotingInfo(_GetKJAToMSRPConnInfo);
+            KJAToMSRPSdeDBConnectInfo _KJAToMSRPConnInfo = new KJAToMSRPSdeDBConnectInfo(m_strMineCode, m_strGroupCode);
+            KJARemotingInfo _RemotingInfo = new KJARemotingInfo(_KJAToMSRPConnInfo);
             KJARealDataDispPubParameter.ProRemotingInfo = _RemotingInfo;//发布配置通讯参数
             KJARealDataDispPubParameter.ProSysInfo = pKJASystemParameterSetting;
             //获得传感器信息
@@ -87,17 +87,13 @@ namespace IXVOTEC.MSRP.KJADataReceive
 
                 BinaryClientFormatterSinkProvider _BinClientSinkFormater = new BinaryClientFormatterSinkProvider();
                 BinaryServerFormatterSinkProvider _BinSerSinkFormater = new BinaryServerFormatterSinkProvider();
-                IDictionary _IDichSettings = new Hashtable();
+                IDictionary _ChannelSettings = new Hashtable();
 
                 _BinSerSinkFormater.TypeFilterLevel = TypeFilterLevel.Low;
-                _IDichSettings["port"] = KJARealDataDispPubParameter.ProClientPort;//实时数据传送端口   
-                TcpChannel _tcpChannel = new TcpChannel(_IDichSettings, _BinClientSinkFormater, _BinSerSinkFormater);
+                _ChannelSettings["port"] = KJARealDataDispPubParameter.ProClientPort;//实时数据传送端口   
+                TcpChannel _tcpChannel = new TcpChannel(_ChannelSettings, _BinClientSinkFormater, _BinSerSinkFormater);
 
                 _KJAServerIP = MSRP.KJASystemInfo.MSRPKJAConnInfo.ProKJAServerName;
-                if (_KJAServerIP == "")
-                {
-                    _KJAServerIP = MSRP.KJASystemInfo.MSRPKJAConnInfo.ProKJAServerName;
-                }
 
                 ChannelServices.RegisterChannel(_tcpChannel, false);
                 m_Watch = (IKJADataPublisher)Activator.GetObject(typeof(IKJADataPublisher),
